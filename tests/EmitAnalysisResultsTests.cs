@@ -42,7 +42,7 @@ namespace Xamarin.Analysis.Tasks.Tests {
 			Assert.Equal (("XA1", "Performance", "Too big.\nShrink it.", "XA1", "a.xml"), (w.Code, w.Subcategory, w.Message, w.HelpKeyword, w.File));
 			Assert.Equal ((3, 4, 5, 6), (w.LineNumber, w.ColumnNumber, w.EndLineNumber, w.EndColumnNumber));
 			w = warnings [1];
-			Assert.Equal (("XA2", "Usability", "No icon.\nAdd one."), (w.Code, w.Subcategory, w.Message));
+			Assert.Equal (("XA2", "Usability", "No icon.\nAdd one.", "XA2", ""), (w.Code, w.Subcategory, w.Message, w.HelpKeyword, w.File));
 			Assert.Equal ((-1, -1, -1, -1), (w.LineNumber, w.ColumnNumber, w.EndLineNumber, w.EndColumnNumber));
 		}
 
