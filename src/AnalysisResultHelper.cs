@@ -10,7 +10,7 @@ namespace Xamarin.Analysis.Tasks {
 		{
 			// Positions are stored as strings because item metadata is text; EmitAnalysisResults
 			// parses them back, so unset ones round-trip as -1.
-			var d = new Dictionary<string,string> {
+			var metadata = new Dictionary<string,string> {
 				{ "Category", category },
 				{ "Problem", problem },
 				{ "Fix", fix },
@@ -23,7 +23,7 @@ namespace Xamarin.Analysis.Tasks {
 
 			// The code becomes the item spec, not metadata, which is where EmitAnalysisResults
 			// reads it.
-			return new TaskItem (code, d);
+			return new TaskItem (code, metadata);
 		}
 	}
 }
